@@ -10,7 +10,7 @@ namespace SyvaDor.Tests
 {
     public class Form1Tests
     {
-        private static Button GetButton(Form form, string sText)
+        internal static Button GetButton(Form form, string sText)
         {
             return form.Controls.OfType<Button>().Single(b => b.Text == sText);
         }
