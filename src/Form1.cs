@@ -253,6 +253,7 @@ namespace SyvaDor
             g.DrawString(sTxt, font1, brush, x, y, stringFormat);
             font1.Dispose();
             brush.Dispose();
+            stringFormat.Dispose();
         }
 
         private static void ChangeImage()
@@ -303,8 +304,8 @@ namespace SyvaDor
         {
             if (!m_ifProgressBar.Visible)
             {
-                float xLeft = e.ClipRectangle.Width * 0.4f;
-                float yTop = e.ClipRectangle.Height * 0.3f;
+                float xLeft = blendPanel1.ClientRectangle.Width * 0.4f;
+                float yTop = blendPanel1.ClientRectangle.Height * 0.3f;
                 DisplayText(e.Graphics, xLeft, yTop, "Dorvalin Desktop Setup", 14, FontStyle.Bold);
                 DisplayText(e.Graphics, xLeft, yTop + 30, "This wizard will guide you through the", 12);
                 DisplayText(e.Graphics, xLeft, yTop + 50, "download and installation of Dorvalin Desktop.", 12);
@@ -316,7 +317,7 @@ namespace SyvaDor
                 string sTxtVersion = "";
                 if (m_sVersion.Length > 0)
                 {
-                    sTxtVersion = " Version " + m_sVersion.Substring(0, m_sVersion.LastIndexOf('.'));
+                    sTxtVersion = " Version " + (m_sVersion.Contains(".") ? m_sVersion.Substring(0, m_sVersion.LastIndexOf('.')) : m_sVersion);
                     if (sTxtVersion.EndsWith(".0"))
                     {
                         sTxtVersion = sTxtVersion.Substring(0, sTxtVersion.LastIndexOf('.'));
