@@ -25,7 +25,7 @@ namespace SyvaDor
         private System.ComponentModel.IContainer components = null;
         private BlendPanel blendPanel1;
 
-        private const double BTN_WIDHT = 0.15;
+        private const double BTN_WIDTH = 0.15;
         private const double BTN_HEIGHT = 0.06;
         private const double BTN_HEIGHT_OFFSET = 0.9;
         private const double PB_HEIGHT = 0.02;
@@ -43,14 +43,14 @@ namespace SyvaDor
         private void RefreshButtonQuit() {
             m_btnQuit.Top = (int)(this.ClientRectangle.Height * BTN_HEIGHT_OFFSET);
             m_btnQuit.Height = (int)(this.ClientRectangle.Height * BTN_HEIGHT);
-            m_btnQuit.Width = (int)(this.Width * BTN_WIDHT);
+            m_btnQuit.Width = (int)(this.Width * BTN_WIDTH);
             m_btnQuit.Left = (int)(this.ClientRectangle.Width - 2.0 * (m_btnQuit.ClientRectangle.Width + m_btnQuit.ClientRectangle.Width * 0.2));
         }
 
         private void RefreshButtonInstall() {
             m_btnInstall.Top = (int)(this.ClientRectangle.Height * BTN_HEIGHT_OFFSET);
             m_btnInstall.Height = (int)(this.ClientRectangle.Height * BTN_HEIGHT);
-            m_btnInstall.Width = (int)(this.Width * BTN_WIDHT);
+            m_btnInstall.Width = (int)(this.Width * BTN_WIDTH);
             m_btnInstall.Left = (int)(this.ClientRectangle.Width - m_btnInstall.ClientRectangle.Width - m_btnInstall.ClientRectangle.Width * 0.2);
         }
 
