@@ -241,7 +241,7 @@ namespace SyvaDor
                     sArgs = "/Update";
                 }
             }
-            Process.Start(Path.GetTempPath() + "DorvalinInstaller.exe", sArgs);
+            Process.Start(GetLocalInstallerFileName(), sArgs);
             Application.Exit();
         }
 
