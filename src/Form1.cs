@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
@@ -232,9 +231,8 @@ namespace SyvaDor
                 Application.Exit();
                 return;
             }
-            List<string> lsArgs = new List<string>(Environment.GetCommandLineArgs());
             string sArgs = "";
-            foreach (string sArg in lsArgs)
+            foreach (string sArg in Environment.GetCommandLineArgs())
             {
                 if (sArg.ToLower() == "-update")
                 {
