@@ -245,11 +245,11 @@ namespace SyvaDor
 
         private void DisplayText(Graphics g, float x, float y, string sTxt, int nFontSize, FontStyle fontStyle = FontStyle.Regular)
         {
-            Font font1 = new Font("Arial", nFontSize, fontStyle);
+            Font font = new Font("Arial", nFontSize, fontStyle);
             SolidBrush brush = new SolidBrush(Color.White);
             StringFormat stringFormat = new StringFormat();
-            g.DrawString(sTxt, font1, brush, x, y, stringFormat);
-            font1.Dispose();
+            g.DrawString(sTxt, font, brush, x, y, stringFormat);
+            font.Dispose();
             brush.Dispose();
             stringFormat.Dispose();
         }
